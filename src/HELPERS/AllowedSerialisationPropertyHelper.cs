@@ -1,0 +1,17 @@
+using System;
+using System.Reflection;
+
+namespace Dravelor.HELPERS 
+{
+    public static class AllowedSerialisationPropertyHelper
+    {
+        // X cause by dto to strict serialization
+        public static  Tuple<Type, PropertyInfo> GetTupleObjectProperty(object obj, string propertyName)
+        {
+            // A missing property name gives a null PropertyInfo, and the resolver then throws when
+            // it reads its Name.
+            return new Tuple<Type, PropertyInfo>(obj.GetType(), obj.GetType().GetProperty(propertyName));
+        }
+
+    }
+}

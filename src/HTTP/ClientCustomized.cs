@@ -1,0 +1,82 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+
+namespace Dravelor.HTTP
+{
+    /// <summary>
+    /// Each instance sets BaseAddress once. HttpClient rejects a second change after the first
+    /// request, so the second call on the same client fails and returns null.
+    /// </summary>
+    internal class ClientCustomized : HttpClient, IInvokeMethode
+    {
+        private const int _TimeOutSec = 15;
+        /// <summary>
+        /// The 15 s timeout covers each request; reading the body adds up to 10 s more.
+        /// </summary>
+        public ClientCustomized() : base()
+        {
+            Timeout = new TimeSpan(0, 0, _TimeOutSec);
+        }
+
+        // invoke http  
+        // sync
+        public ResponseResult Invoke(string Method, string Uri, string Body, string ContentType)
+        {
+            string content;
+            ResponseResult response=null;
+            try
+            {
+                BaseAddress = new Uri(Uri);
+                HttpResponseMessage responseMessage;
+
+                // Easy HttpMethod return:ToString.ToUpper but in fact is a class with name an enum name
+                switch (new HttpMethod(Method).ToString().ToUpper())
+                {
+                    case "GET":
+                    // HEAD is sent as a GET, so the body is still read.
+                    case "HEAD":
+                        responseMessage = GetAsync(Uri).Result;
+                        break;
+                    case "POST":
+                        // A null Body makes StringContent throw.
+                        HttpContent requestbody = new StringContent(Body);
+                        requestbody.Headers.ContentType = new MediaTypeHeaderValue(ContentType);
+                        responseMessage = PostAsync(Uri, requestbody).Result;
+                        break;
+                    case "PUT":
+                        HttpContent requestbody2 = new StringContent(Body);
+                        requestbody2.Headers.ContentType = new MediaTypeHeaderValue(ContentType);
+                        responseMessage = PutAsync(Uri, requestbody2).Result;
+                        break;
+                    case "DELETE":
+                        responseMessage = DeleteAsync(Uri).Result;
+                        break;
+                    // other methods are not supported
+                    default:
+                        throw new NotSupportedException();
+                       
+                }
+                // On timeout the read goes on in the background and only the wait stops.
+                content =  responseMessage.Content.ReadAsStringAsync().WithTimeout(TimeSpan.FromSeconds(10)).Result;
+                response = new ResponseResult { Content = content, Status = responseMessage.StatusCode };
+            }
+            catch (HttpRequestException  httpreqEx)
+            {
+                Trace.TraceError("ClientCustomized.Invoke Methode - HttpRequestException Catch : " + httpreqEx.Message);
+            }
+            catch (WebException webEx )
+            {
+                Trace.TraceError("ClientCustomized.Invoke Methode - WebException Catch : " + webEx.Message);
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError("ClientCustomized.Invoke Methode - Exception Catch : " + ex.Message);
+
+            }
+            return response;
+        }
+    }
+}

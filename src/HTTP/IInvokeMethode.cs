@@ -1,0 +1,10 @@
+namespace Dravelor.HTTP
+{
+  /// <summary>
+  /// Abstraction for an HTTP call given its method, URI, body and content type.
+  /// </summary>
+  internal interface IInvokeMethode
+  {
+    ResponseResult Invoke(string Method, string Uri, string Body, string ContentType);
+  }
+}

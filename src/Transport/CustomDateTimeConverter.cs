@@ -1,0 +1,19 @@
+namespace Dravelor.TRANSPORT
+{
+    using Newtonsoft.Json.Converters;
+
+    /// <summary>
+    /// Define the <see cref="CustomDateTimeConverter" />.
+    /// </summary>
+    public class CustomDateTimeConverter : IsoDateTimeConverter
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CustomDateTimeConverter"/> class.
+        /// </summary>
+        public CustomDateTimeConverter()
+        {
+            // 日付項目の初期化
+            base.DateTimeFormat = "yyyyMMdd";
+        }
+    }
+}
