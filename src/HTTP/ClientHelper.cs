@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using System.Net.Http.Headers;
 
@@ -8,7 +9,7 @@ namespace Dravelor.HTTP
         /// <summary>
         /// Both header values become empty when null, so the header is always added.
         /// </summary>
-        public static IInvokeMethode GetClientWithTokenUserAgentContentType(string pToken,string pUserAgent)
+        public static Func<string, string, string, string, ResponseResult> GetClientWithTokenUserAgentContentType(string pToken,string pUserAgent)
         {
             ClientCustomized client = new ClientCustomized();
 
@@ -17,7 +18,7 @@ namespace Dravelor.HTTP
             client.DefaultRequestHeaders.Add("User-Agent", pUserAgent??string.Empty);
             // These headers go with every request on this client.
             client.DefaultRequestHeaders.Add("Accept", "*/*");
-            return client;
+            return client.Invoke;
         }
     }
 
