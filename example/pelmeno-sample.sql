@@ -1,6 +1,7 @@
 -- Sample data for the example and the tests: the main establishment, regimes, prestations,
--- booked meals on 2 and 3 March 2026, the settings row pointing at the web service stand-in
--- started with example/dravelor-data.json, and the mappings. Loading it again starts afresh.
+-- booked meals from 2 to 5 March 2026 (on the 4th, only the unmapped regime Externe), the
+-- settings row pointing at the web service stand-in started with example/dravelor-data.json,
+-- and the mappings. Loading it again starts afresh.
 TRUNCATE RESERVATION, PARAMETRES_GENERAUX, ETABLISSEMENT, REGIME, PRESTATION, APP_DRAVELOR_PARAM,
     APP_DRAVELOR_Service_MAPPING, APP_DRAVELOR_Meal_MAPPING RESTART IDENTITY;
 
@@ -13,9 +14,9 @@ INSERT INTO RESERVATION (FOR_THIS_DAY, STATUT_ID, PRESTATION_ID, REGIME_ID, AMOU
     ('2026-03-02', 1, 1, 2, 3.5, true), ('2026-03-02', 1, 1, 2, 3.5, true), ('2026-03-02', 1, 1, 2, 3.5, false),
     ('2026-03-02', 2, 1, 2, 3.5, true),
     ('2026-03-02', 1, 2, 3, 4.2, true), ('2026-03-02', 1, 2, 3, 4.2, true),
-    ('2026-03-02', 1, 1, 1, 5, false),
     ('2026-03-03', 1, 1, 2, 3.5, true), ('2026-03-03', 1, 1, 2, 3.5, true),
     ('2026-03-03', 1, 1, 3, 4.2, false),
+    ('2026-03-04', 1, 1, 1, 5, false),
     ('2026-03-05', 1, 1, 2, 3.5, true);
 
 INSERT INTO APP_DRAVELOR_PARAM (ROOT_ENDPOINT, API_TOKEN, PATH_SITE, PATH_SERVICE_TYPES, PATH_MEAL_TYPES,

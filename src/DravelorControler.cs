@@ -696,7 +696,7 @@ namespace Dravelor
 
             // Every date is shifted by the same whole-day offset. For example, an extraction for
             // the 1st moved to the 8th adds 7 days to each entry.
-            double translate = (dateTranslation - datetFor).TotalDays;
+            double translate = (dateTranslation.Date - datetFor.Date).TotalDays;
             mtCollection?.ForEach(mt => mt.date = mt.date.AddDays(translate));
         }
 

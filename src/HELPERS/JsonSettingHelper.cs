@@ -1,4 +1,5 @@
 using Dravelor.Transport;
+using Dravelor.TRANSPORT;
 using Newtonsoft.Json;
 using System;
 
@@ -28,7 +29,7 @@ namespace Dravelor.HELPERS
 
             jsonSerializerSettings.ContractResolver = contractResolverAllowSerializationProperty;
             jsonSerializerSettings.Formatting = Formatting.None;
-            jsonSerializerSettings.Converters.Add(new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "yyyyMMdd" });
+            jsonSerializerSettings.Converters.Add(new CustomDateTimeConverter());
 
             return jsonSerializerSettings;
         }
@@ -56,7 +57,7 @@ namespace Dravelor.HELPERS
 
             jsonSerializerSettings.ContractResolver = contractResolverAllowSerializationProperty;
             jsonSerializerSettings.Formatting = Formatting.None;
-            jsonSerializerSettings.Converters.Add(new Newtonsoft.Json.Converters.IsoDateTimeConverter { DateTimeFormat = "yyyyMMdd" });
+            jsonSerializerSettings.Converters.Add(new CustomDateTimeConverter());
             return jsonSerializerSettings;
         }
     }

@@ -180,7 +180,7 @@ namespace DravelorApi
                 ? types.FirstOrDefault(t => t["id"].ToString() == given["id"].ToString())
                 : types.FirstOrDefault(t => given?["extId"] != null && t["extId"].ToString() == given["extId"].ToString());
             if (found == null)
-                errors.Add($"{kind} {given?.ToJsonString()} unknown");
+                errors.Add($"{kind} {given?["id"] ?? given?["extId"]} unknown");
             return found;
         }
 
