@@ -24,7 +24,8 @@ namespace Dravelor.Tests
         [Fact]
         public void J7_OneEntryADayAndOneLineAMappedTypePairWithCountsSummed()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var days = Extract(Sample.Controler(url), new DateTime(2026, 3, 2), 3);
             Assert.Equal(new[]
             {
@@ -48,7 +49,8 @@ namespace Dravelor.Tests
         [Fact]
         public void J9_ServicesToCreateAreThePairsNotYetOnlineDatedAtTheEarliestDay()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var controler = Sample.Controler(url);
             var days = Extract(controler, new DateTime(2026, 3, 2), 3);
             // Diner Internat goes online first; Dejeuner Demi-pension, booked on both days, is created once.

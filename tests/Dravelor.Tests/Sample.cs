@@ -34,11 +34,7 @@ namespace Dravelor.Tests
             return $"http://127.0.0.1:{port}";
         }
 
-        public static DravelorApiServer StartApi(out string url)
-        {
-            url = FreeUrl();
-            return new DravelorApiServer(File("dravelor-data.json"), Token, url);
-        }
+        public static DravelorApiServer StartApi(string url) => new DravelorApiServer(File("dravelor-data.json"), Token, url);
 
         /// <summary>Loads the sample, saves its settings pointing at url, and returns a new
         /// controller, as the host program makes it.</summary>

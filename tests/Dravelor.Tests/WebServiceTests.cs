@@ -11,16 +11,21 @@ namespace Dravelor.Tests
         [Fact]
         public void J1_TheEstablishmentNumberIsFoundAmongTheSites()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
             var controler = Sample.Controler(url);
             Assert.True(controler.AccessDB);
+            Assert.False(controler.AccessSites);
+
+            using var api = Sample.StartApi(url);
+            controler.InitializeSitePelmenoDravelor();
             Assert.True(controler.AccessSites);
         }
 
         [Fact]
         public void J1_AccessSitesIsFalseForAnEmptyEndpointOrTokenOrAnUnknownEstablishment()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var controler = Sample.Controler(url);
             controler.SetTokenDravelor("");
             controler.SaveConfig();
@@ -41,7 +46,8 @@ namespace Dravelor.Tests
         [Fact]
         public void J3_TheSiteTypesOrderedByExtId()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var controler = Sample.Controler(url);
             Assert.Equal(new[] { "103 CO Commensal False", "101 DP2 Demi-pension True", "102 INT Internat True" },
                 controler.ServiceTypesFromDravelor.Select(t => $"{t.id} {t.extId} {t.Label} {t.IsActive}"));
@@ -52,7 +58,8 @@ namespace Dravelor.Tests
         [Fact]
         public void J3_ARefusedTokenOrNoServiceGivesEmptyLists()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var controler = Sample.Controler(url);
             controler.SetTokenDravelor("wrong");
             Assert.Empty(controler.ServiceTypesFromDravelor);
@@ -66,7 +73,8 @@ namespace Dravelor.Tests
         [Fact]
         public void J4_TheSiteServicesAreParsed()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var controler = Sample.Controler(url);
             Assert.Empty(controler.ServicesFromDravelor);
             controler.PostDravelor(CreateDejeunerDemiPension);
@@ -81,7 +89,8 @@ namespace Dravelor.Tests
         [Fact]
         public void J11_PostedJsonReachesTheServiceLogsAndTheAnswerComesBack()
         {
-            using var api = Sample.StartApi(out string url);
+            string url = Sample.FreeUrl();
+            using var api = Sample.StartApi(url);
             var controler = Sample.Controler(url);
             string answer = controler.PostDravelor(CreateDejeunerDemiPension);
             Assert.Contains("\"success\":true", answer);
