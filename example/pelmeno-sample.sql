@@ -21,7 +21,7 @@ INSERT INTO RESERVATION (FOR_THIS_DAY, STATUT_ID, PRESTATION_ID, REGIME_ID, AMOU
 
 INSERT INTO APP_DRAVELOR_PARAM (ROOT_ENDPOINT, API_TOKEN, PATH_SITE, PATH_SERVICE_TYPES, PATH_MEAL_TYPES,
     PATH_SERVICE_LOGS, HEADER_USER_AGENT, PATH_SERVICES)
-VALUES ('http://127.0.0.1:5080', 'sample-token', '/sites', 'service-types/', 'meal-types/',
+VALUES ('http://127.0.0.1:5080', 'sample-token', 'sites', 'service-types/', 'meal-types/',
     'service-logs', 'Pelmeno', 'services/');
 
 -- Demi-pensionnaire and Interne to the Demi-pension and Internat service types; Dejeuner and

@@ -264,7 +264,7 @@ namespace Dravelor
                         if (PelmenoParameter != null)
                         {
                             var getClientOfJSon = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
-                            ResponseResult responseMessage = getClientOfJSon(MethodeAPI.GET.Value, RootEndpoint + PathSites, string.Empty, string.Empty);
+                            ResponseResult responseMessage = getClientOfJSon(MethodeAPI.GET.Value, RootEndpoint + "/" + PathSites, string.Empty, string.Empty);
                             if (CheckResponseValidity(responseMessage))
                             {
                                 JObject jObject = JObject.Parse(responseMessage.Content);

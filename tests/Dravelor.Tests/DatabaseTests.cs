@@ -12,7 +12,7 @@ namespace Dravelor.Tests
             Sample.Load();
             var controler = new DravelorControler();
             controler.SetRootEndPoint("http://127.0.0.1:1");
-            controler.SetPathSites("/sites");
+            controler.SetPathSites("sites");
             controler.SetTokenDravelor("it's-a-token");
             controler.SetPathServiceTypes("service-types/");
             controler.SetPathMealTypes("meal-types/");
@@ -23,7 +23,7 @@ namespace Dravelor.Tests
 
             var read = new DravelorControler();
             Assert.Equal(
-                new[] { "http://127.0.0.1:1", "/sites", "it's-a-token", "service-types/", "meal-types/", "Pelmeno 'host'", "service-logs", "services/" },
+                new[] { "http://127.0.0.1:1", "sites", "it's-a-token", "service-types/", "meal-types/", "Pelmeno 'host'", "service-logs", "services/" },
                 new[] { read.RootEndpoint, read.PathSites, read.TokenDravelor, read.PathServiceTypes, read.PathMealTypes, read.HeaderUserAgent, read.PathServiceLogs, read.PathServices });
         }
 
