@@ -6,6 +6,7 @@ using MIVENIX;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 
 #endregion
@@ -30,9 +31,9 @@ namespace Dravelor.DAL
 
         // Booleans are written as 1 or 0, so is_active must be a numeric column.
         var strexec = string.Format("UPDATE app_dravelor_param set api_token='{2}', is_active = {1} where environment = '{0}'; ", EscapeSql(p.Environment), Convert.ToInt32(p.Is_Active), EscapeSql(p.Api_Token));
-        // Exec is taken to return the affected row count; only when that is zero is the second
-        // statement run.
-        if( DataAccesLayerManager.Connection.Exec(strexec) == 0)
+        // Exec is taken to return the affected row count; only when the environment's row was
+        // updated is the second statement run.
+        if( DataAccesLayerManager.Connection.Exec(strexec) != 0)
         {
           // Runs on a new DataConnectionMIVENIX rather than the shared Connection, and deactivates
           // every environment other than the one given.
@@ -256,9 +257,9 @@ namespace Dravelor.DAL
       try
       {
         // The date is sent as dd.MM.yyyy, so 5 March 2024 becomes '05.03.2024'; the database must
-        // parse that format. pRange is interpolated with the current culture, so a decimal comma
-        // would change the SQL.
-        string str = $"SELECT p.FOR_THIS_DAY, p.SITE, p.STATUT_ID, p.PRESTATION_ID, p.regime_id, p.AMOUNT, p.NB_PASSAGE, p.NB_RESERVATION FROM APP_DRAVELOR_EXTRACT(cast('{pDatetFor.ToString("dd.MM.yyyy")}' as date), {pRange}) p; ";
+        // parse that format. Both values are written with the invariant culture, so the machine's
+        // calendar or decimal comma can't change the SQL.
+        string str = $"SELECT p.FOR_THIS_DAY, p.SITE, p.STATUT_ID, p.PRESTATION_ID, p.regime_id, p.AMOUNT, p.NB_PASSAGE, p.NB_RESERVATION FROM APP_DRAVELOR_EXTRACT(cast('{pDatetFor.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)}' as date), {pRange.ToString(CultureInfo.InvariantCulture)}) p; ";
        return Connection.Select(str).Rows
                                   .Cast<System.Data.DataRow>()
                                   .Select(dr => new DataExtraction

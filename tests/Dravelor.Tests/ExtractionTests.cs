@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Dravelor.Transport;
 using Xunit;
@@ -26,7 +27,8 @@ namespace Dravelor.Tests
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
-            var days = Extract(Sample.Controler(url), new DateTime(2026, 3, 2), 3);
+            var controler = Sample.Controler(url);
+            var days = Extract(controler, new DateTime(2026, 3, 2), 3);
             Assert.Equal(new[]
             {
                 "20260302 0750705J_DP2_DEJ Dejeuner Demi-pension 4/3 3.5",
@@ -36,6 +38,12 @@ namespace Dravelor.Tests
                 $"20260304 0750705J_{Unmapped}_DEJ Dejeuner {Unmapped} 1/0 5",
             }, days.SelectMany(Lines));
             Assert.All(days, d => Assert.Equal("0750705J", d.site.extId));
+
+            // A fractional range on a machine whose culture writes a decimal comma.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try { Assert.Equal(3, Extract(controler, new DateTime(2026, 3, 2), 2.5m).Count); }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         [Fact]
