@@ -7,8 +7,8 @@ using System.Net.Http.Headers;
 namespace Dravelor.HTTP
 {
     /// <summary>
-    /// Each instance sets BaseAddress once. HttpClient rejects a second change after the first
-    /// request, so the second call on the same client fails and returns null.
+    /// Each instance sets BaseAddress once, on its first call: HttpClient rejects a change after
+    /// the first request, and every call passes an absolute Uri.
     /// </summary>
     internal class ClientCustomized : HttpClient, IInvokeMethode
     {
@@ -29,7 +29,8 @@ namespace Dravelor.HTTP
             ResponseResult response=null;
             try
             {
-                BaseAddress = new Uri(Uri);
+                if (BaseAddress == null)
+                    BaseAddress = new Uri(Uri);
                 HttpResponseMessage responseMessage;
 
                 // Easy HttpMethod return:ToString.ToUpper but in fact is a class with name an enum name
