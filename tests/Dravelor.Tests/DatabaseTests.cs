@@ -7,7 +7,7 @@ namespace Dravelor.Tests
     public class DatabaseTests
     {
         [Fact]
-        public void J2_SettingsSavedAreReadBackByANewControler()
+        public void SettingsSavedAreReadBackByANewControler()
         {
             Sample.Load();
             var controler = new DravelorControler();
@@ -28,7 +28,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J5_HostRegimesAndPrestationsOrderedById()
+        public void HostRegimesAndPrestationsOrderedById()
         {
             Sample.Load();
             var controler = new DravelorControler();
@@ -39,7 +39,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J6_APairAddedTwiceIsStoredOnceAndGoneOnceRemoved()
+        public void APairAddedTwiceIsStoredOnceAndGoneOnceRemoved()
         {
             Sample.Load();
             var controler = new DravelorControler();
@@ -57,7 +57,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J1_ReadsTheMainEstablishmentAndNeverThrowsOnAMissingSettingsRowOrDatabase()
+        public void ReadsTheMainEstablishmentAndNeverThrowsOnAMissingSettingsRowOrDatabase()
         {
             Sample.Load();
             Assert.True(new DravelorControler().AccessDB);

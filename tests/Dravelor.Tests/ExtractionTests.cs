@@ -23,7 +23,7 @@ namespace Dravelor.Tests
             day.services.Select(s => $"{day.date:yyyyMMdd} {s.extId} {s.label} {s.plannedQty}/{s.realQty} {s.price}");
 
         [Fact]
-        public void J7_OneEntryADayAndOneLineAMappedTypePairWithCountsSummed()
+        public void OneEntryADayAndOneLineAMappedTypePairWithCountsSummed()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -47,7 +47,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J8_EveryDayMovesByTheSameWholeNumberOfDays()
+        public void EveryDayMovesByTheSameWholeNumberOfDays()
         {
             var days = new List<MainTransport> { new MainTransport { date = new DateTime(2026, 3, 2) }, new MainTransport { date = new DateTime(2026, 3, 4) } };
             new DravelorControler().TranslateDate(new DateTime(2026, 3, 2, 9, 0, 0), new DateTime(2026, 3, 9, 18, 30, 0), ref days);
@@ -55,7 +55,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J9_ServicesToCreateAreThePairsNotYetOnlineDatedAtTheEarliestDay()
+        public void ServicesToCreateAreThePairsNotYetOnlineDatedAtTheEarliestDay()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -74,7 +74,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J10_TypesWrittenByIdOrByExtIdForCreationWithDatesAsYyyyMMdd()
+        public void TypesWrittenByIdOrByExtIdForCreationWithDatesAsYyyyMMdd()
         {
             var days = new List<MainTransport>
             {

@@ -18,7 +18,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J12_ListCloneClonesItemByItem()
+        public void ListCloneClonesItemByItem()
         {
             IList<Item> list = new List<Item> { new Item { Value = 1 }, new Item { Value = 2 } };
             var clone = list.Clone();
@@ -28,14 +28,14 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J12_DatesConvertAsYyyyMMdd()
+        public void DatesConvertAsYyyyMMdd()
         {
             Assert.Equal("\"20260302\"", JsonConvert.SerializeObject(new DateTime(2026, 3, 2), new CustomDateTimeConverter()));
             Assert.Equal(new DateTime(2026, 3, 2), JsonConvert.DeserializeObject<DateTime>("\"20260302\"", new CustomDateTimeConverter()));
         }
 
         [Fact]
-        public async Task J12_ATaskPastItsTimeThrowsTimeoutException()
+        public async Task ATaskPastItsTimeThrowsTimeoutException()
         {
             Assert.Equal(3, await Task.FromResult(3).WithTimeout(TimeSpan.FromSeconds(5)));
             await Assert.ThrowsAsync<TimeoutException>(() => Task.Delay(5000).ContinueWith(_ => 0).WithTimeout(TimeSpan.FromMilliseconds(50)));

@@ -9,7 +9,7 @@ namespace Dravelor.Tests
         private const string CreateDejeunerDemiPension = "[{\"date\":\"20260302\",\"site\":{\"extId\":\"0750705J\"},\"services\":[{\"extId\":\"0750705J_DP2_DEJ\",\"label\":\"Dejeuner Demi-pension\",\"price\":3.5,\"plannedQty\":4,\"realQty\":3,\"category\":{\"id\":1},\"serviceType\":{\"extId\":\"DP2\"},\"mealType\":{\"extId\":\"DEJ\"}}]}]";
 
         [Fact]
-        public void J1_TheEstablishmentNumberIsFoundAmongTheSites()
+        public void TheEstablishmentNumberIsFoundAmongTheSites()
         {
             string url = Sample.FreeUrl();
             var controler = Sample.Controler(url);
@@ -22,7 +22,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J1_AccessSitesIsFalseForAnEmptyEndpointOrTokenOrAnUnknownEstablishment()
+        public void AccessSitesIsFalseForAnEmptyEndpointOrTokenOrAnUnknownEstablishment()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -44,7 +44,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J3_TheSiteTypesOrderedByExtId()
+        public void TheSiteTypesOrderedByExtId()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -56,7 +56,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J3_ARefusedTokenOrNoServiceGivesEmptyLists()
+        public void ARefusedTokenOrNoServiceGivesEmptyLists()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -71,7 +71,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J4_TheSiteServicesAreParsed()
+        public void TheSiteServicesAreParsed()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -87,7 +87,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J11_PostedJsonReachesTheServiceLogsAndTheAnswerComesBack()
+        public void PostedJsonReachesTheServiceLogsAndTheAnswerComesBack()
         {
             string url = Sample.FreeUrl();
             using var api = Sample.StartApi(url);
@@ -103,7 +103,7 @@ namespace Dravelor.Tests
         }
 
         [Fact]
-        public void J11_NothingListeningGivesResponseObjectNull()
+        public void NothingListeningGivesResponseObjectNull()
         {
             var controler = Sample.Controler(Sample.FreeUrl());
             Assert.Equal("Response Object Null", controler.PostDravelor("[]"));
