@@ -263,8 +263,8 @@ namespace Dravelor
                         // silently, AccessDB reports false, and the controller remains usable.
                         if (PelmenoParameter != null)
                         {
-                            var getClientOfJSon = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
-                            ResponseResult responseMessage = getClientOfJSon(MethodeAPI.GET.Value, RootEndpoint + "/" + PathSites, string.Empty, string.Empty);
+                            var invoke = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
+                            ResponseResult responseMessage = invoke(MethodeAPI.GET.Value, RootEndpoint + "/" + PathSites, string.Empty, string.Empty);
                             if (CheckResponseValidity(responseMessage))
                             {
                                 JObject jObject = JObject.Parse(responseMessage.Content);
@@ -395,10 +395,10 @@ namespace Dravelor
                 {
                     if (PelmenoParameter != null)
                     {
-                        var getClientOfJSon = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
+                        var invoke = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
                         // The site id is appended straight after the configured path, so
                         // PathServiceTypes has to end with whatever separator the service expects.
-                        ResponseResult responseMessage = getClientOfJSon(MethodeAPI.GET.Value, RootEndpoint + "/" + PathServiceTypes + PelmenoParameter.DravelorExtId.ToString(), string.Empty, string.Empty);
+                        ResponseResult responseMessage = invoke(MethodeAPI.GET.Value, RootEndpoint + "/" + PathServiceTypes + PelmenoParameter.DravelorExtId.ToString(), string.Empty, string.Empty);
                         if (CheckResponseValidity(responseMessage))
                         {
                             JObject jObject = JObject.Parse(responseMessage.Content);
@@ -438,8 +438,8 @@ namespace Dravelor
                 {
                     if (PelmenoParameter != null)
                     {
-                        var getClientOfJSon = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
-                        ResponseResult responseMessage = getClientOfJSon(MethodeAPI.GET.Value, RootEndpoint + "/" + PathMealTypes + PelmenoParameter.DravelorExtId.ToString(), string.Empty, string.Empty);
+                        var invoke = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
+                        ResponseResult responseMessage = invoke(MethodeAPI.GET.Value, RootEndpoint + "/" + PathMealTypes + PelmenoParameter.DravelorExtId.ToString(), string.Empty, string.Empty);
 
                         if (CheckResponseValidity(responseMessage))
                         {
@@ -477,8 +477,8 @@ namespace Dravelor
         {
             try
             {
-                var getClientOfJSon = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
-                ResponseResult responseMessage = getClientOfJSon(MethodeAPI.POST.Value, RootEndpoint + "/" + PathServiceLogs, contentJson, "application/json");
+                var invoke = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
+                ResponseResult responseMessage = invoke(MethodeAPI.POST.Value, RootEndpoint + "/" + PathServiceLogs, contentJson, "application/json");
                 if (responseMessage == null)
                 {
                     // Failures come back as text instead of exceptions, and this method never
@@ -509,8 +509,8 @@ namespace Dravelor
                 {
                     if (PelmenoParameter != null)
                     {
-                        var getClientOfJSon = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
-                        ResponseResult responseMessage = getClientOfJSon(MethodeAPI.GET.Value, RootEndpoint + "/" + PathServices + PelmenoParameter.DravelorExtId.ToString(), string.Empty, string.Empty);
+                        var invoke = ClientHelper.GetClientWithTokenUserAgentContentType(TokenDravelor, HeaderUserAgent);
+                        ResponseResult responseMessage = invoke(MethodeAPI.GET.Value, RootEndpoint + "/" + PathServices + PelmenoParameter.DravelorExtId.ToString(), string.Empty, string.Empty);
 
                         if (CheckResponseValidity(responseMessage))
                         {
@@ -619,9 +619,9 @@ namespace Dravelor
         /// and meal type. Rows that map to the same pair on the same day have their reservation and
         /// attendance counts summed.
         /// </summary>
-        public void ExtractData(DateTime datetFor, decimal range, ref ICollection<DataExtraction> dataExtract, ref List<MainTransport> mtCollection)
+        public void ExtractData(DateTime dateFor, decimal range, ref ICollection<DataExtraction> dataExtract, ref List<MainTransport> mtCollection)
         {
-            dataExtract = DravelorDataAccesLayerManager.ExtractData(datetFor, range);
+            dataExtract = DravelorDataAccesLayerManager.ExtractData(dateFor, range);
 
             List<IType> serviceTypesDravelor = ServiceTypesFromDravelor;
             List<IType> mealTypesDravelor = MealTypesFromDravelor;
@@ -650,12 +650,12 @@ namespace Dravelor
                     mainTransport.services = new List<ServiceTransport>();
                 }
 
-                var lserviceType = MappingHelper.GetMappingValue(serviceTypesDravelor.ToList().OfType<IType>().ToList(), serviceRegimeMapping.ToList().OfType<IMapping>().ToList(), extract.Regime_Id);
-                var lmealType = MappingHelper.GetMappingValue(mealTypesDravelor.ToList().OfType<IType>().ToList(), mealPrestationMapping.ToList().OfType<IMapping>().ToList(), extract.Prestation_Id);
-                var mainTransportService = mainTransport.services.ToList().Find(x => x.serviceType.id == lserviceType.id && x.mealType.id == lmealType.id);
+                var mappedServiceType = MappingHelper.GetMappingValue(serviceTypesDravelor.ToList().OfType<IType>().ToList(), serviceRegimeMapping.ToList().OfType<IMapping>().ToList(), extract.Regime_Id);
+                var mappedMealType = MappingHelper.GetMappingValue(mealTypesDravelor.ToList().OfType<IType>().ToList(), mealPrestationMapping.ToList().OfType<IMapping>().ToList(), extract.Prestation_Id);
+                var mainTransportService = mainTransport.services.ToList().Find(x => x.serviceType.id == mappedServiceType.id && x.mealType.id == mappedMealType.id);
                 // A mapping id of 0 means unmapped. Such rows never merge and each one adds its
                 // own service line, so two unmapped rows on a day give two lines.
-                if (lserviceType.id == 0 || lmealType.id == 0)
+                if (mappedServiceType.id == 0 || mappedMealType.id == 0)
                 {
                     mainTransportService = null;
                 }
@@ -663,23 +663,23 @@ namespace Dravelor
                 {
                     mainTransport.services.Add(new ServiceTransport()
                     {
-                        extId = mainTransport.site.extId + "_" + lserviceType.extId + "_" + lmealType.extId,
-                        label = lmealType.Label + " " + lserviceType.Label,
+                        extId = mainTransport.site.extId + "_" + mappedServiceType.extId + "_" + mappedMealType.extId,
+                        label = mappedMealType.Label + " " + mappedServiceType.Label,
                         price = extract.Amount,
                         plannedQty = extract.Nb_Reservation,
                         realQty = extract.Nb_Passage,
                         category = new CategoryTransport(1),
                         serviceType = new ServiceTypeTransport()
                         {
-                            extId = lserviceType.extId,
-                            Label = lserviceType.Label,
-                            id = lserviceType.id,
+                            extId = mappedServiceType.extId,
+                            Label = mappedServiceType.Label,
+                            id = mappedServiceType.id,
                         },
                         mealType = new MealTypeTransport()
                         {
-                            extId = lmealType.extId,
-                            Label = lmealType.Label,
-                            id = lmealType.id,
+                            extId = mappedMealType.extId,
+                            Label = mappedMealType.Label,
+                            id = mappedMealType.id,
                         }
                     });
                 }
@@ -691,12 +691,12 @@ namespace Dravelor
             }
         }
 
-        public void TranslateDate(DateTime datetFor, DateTime dateTranslation, ref List<MainTransport> mtCollection)
+        public void TranslateDate(DateTime dateFor, DateTime dateTranslation, ref List<MainTransport> mtCollection)
         {
 
             // Every date is shifted by the same whole-day offset. For example, an extraction for
             // the 1st moved to the 8th adds 7 days to each entry.
-            double translate = (dateTranslation.Date - datetFor.Date).TotalDays;
+            double translate = (dateTranslation.Date - dateFor.Date).TotalDays;
             mtCollection?.ForEach(mt => mt.date = mt.date.AddDays(translate));
         }
 
@@ -730,15 +730,15 @@ namespace Dravelor
             }
         }
         /// <summary>
-        /// Returns an empty string when serialisation fails. creatation selects settings that emit
-        /// extId, used for creation, instead of id.
+        /// Returns an empty string when serialisation fails. With creation true, types are written
+        /// by extId, as creating services needs, instead of by id.
         /// </summary>
-        public string JsonSerialize(object obj, bool creatation)
+        public string JsonSerialize(object obj, bool creation)
         {
             try
             {
                 string strResult;
-                if (creatation)
+                if (creation)
                 {
                     strResult = JsonConvert.SerializeObject(obj, JsonSettingHelper.GetSettingsForJsonSerializeWithExtId());
                 }

@@ -252,14 +252,14 @@ namespace Dravelor.DAL
       }
     }
 
-    internal static ICollection<DataExtraction> ExtractData(DateTime pDatetFor, decimal pRange)
+    internal static ICollection<DataExtraction> ExtractData(DateTime pDateFor, decimal pRange)
     {
       try
       {
         // The date is sent as dd.MM.yyyy, so 5 March 2024 becomes '05.03.2024'; the database must
         // parse that format. Both values are written with the invariant culture, so the machine's
         // calendar or decimal comma can't change the SQL.
-        string str = $"SELECT p.FOR_THIS_DAY, p.SITE, p.STATUT_ID, p.PRESTATION_ID, p.regime_id, p.AMOUNT, p.NB_PASSAGE, p.NB_RESERVATION FROM APP_DRAVELOR_EXTRACT(cast('{pDatetFor.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)}' as date), {pRange.ToString(CultureInfo.InvariantCulture)}) p; ";
+        string str = $"SELECT p.FOR_THIS_DAY, p.SITE, p.STATUT_ID, p.PRESTATION_ID, p.regime_id, p.AMOUNT, p.NB_PASSAGE, p.NB_RESERVATION FROM APP_DRAVELOR_EXTRACT(cast('{pDateFor.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)}' as date), {pRange.ToString(CultureInfo.InvariantCulture)}) p; ";
        return Connection.Select(str).Rows
                                   .Cast<System.Data.DataRow>()
                                   .Select(dr => new DataExtraction

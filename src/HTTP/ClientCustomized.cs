@@ -23,37 +23,37 @@ namespace Dravelor.HTTP
 
         // invoke http  
         // sync
-        public ResponseResult Invoke(string Method, string Uri, string Body, string ContentType)
+        public ResponseResult Invoke(string method, string uri, string body, string contentType)
         {
             string content;
             ResponseResult response=null;
             try
             {
                 if (BaseAddress == null)
-                    BaseAddress = new Uri(Uri);
+                    BaseAddress = new Uri(uri);
                 HttpResponseMessage responseMessage;
 
                 // Easy HttpMethod return:ToString.ToUpper but in fact is a class with name an enum name
-                switch (new HttpMethod(Method).ToString().ToUpper())
+                switch (new HttpMethod(method).ToString().ToUpper())
                 {
                     case "GET":
                     // HEAD is sent as a GET, so the body is still read.
                     case "HEAD":
-                        responseMessage = GetAsync(Uri).Result;
+                        responseMessage = GetAsync(uri).Result;
                         break;
                     case "POST":
-                        // A null Body makes StringContent throw.
-                        HttpContent requestbody = new StringContent(Body);
-                        requestbody.Headers.ContentType = new MediaTypeHeaderValue(ContentType);
-                        responseMessage = PostAsync(Uri, requestbody).Result;
+                        // A null body makes StringContent throw.
+                        HttpContent postBody = new StringContent(body);
+                        postBody.Headers.ContentType = new MediaTypeHeaderValue(contentType);
+                        responseMessage = PostAsync(uri, postBody).Result;
                         break;
                     case "PUT":
-                        HttpContent requestbody2 = new StringContent(Body);
-                        requestbody2.Headers.ContentType = new MediaTypeHeaderValue(ContentType);
-                        responseMessage = PutAsync(Uri, requestbody2).Result;
+                        HttpContent putBody = new StringContent(body);
+                        putBody.Headers.ContentType = new MediaTypeHeaderValue(contentType);
+                        responseMessage = PutAsync(uri, putBody).Result;
                         break;
                     case "DELETE":
-                        responseMessage = DeleteAsync(Uri).Result;
+                        responseMessage = DeleteAsync(uri).Result;
                         break;
                     // other methods are not supported
                     default:

@@ -5,6 +5,6 @@ namespace Dravelor.HTTP
   /// </summary>
   internal interface IInvokeMethode
   {
-    ResponseResult Invoke(string Method, string Uri, string Body, string ContentType);
+    ResponseResult Invoke(string method, string uri, string body, string contentType);
   }
 }

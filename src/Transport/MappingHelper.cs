@@ -13,7 +13,7 @@ namespace Dravelor.Transport
         /// </summary>
         public static IType GetMappingValue(List<IType> dravelorSourceList, List<IMapping> mappingSourceList, int IdPelmeno)
         {
-            IType defaultvalue = dravelorSourceList?.FirstOrDefault();
+            IType defaultValue = dravelorSourceList?.FirstOrDefault();
 
             try
             {
@@ -23,7 +23,7 @@ namespace Dravelor.Transport
                 // no regime define in cross table
                 if (entryMapping == null)
                 {
-                    return BuildError(defaultvalue, $"Mapping Not defined for IdPelmeno {IdPelmeno} RegimeOrPrestation");
+                    return BuildError(defaultValue, $"Mapping Not defined for IdPelmeno {IdPelmeno} RegimeOrPrestation");
                 }
 
                 // no casting between service type and meal type
@@ -33,14 +33,14 @@ namespace Dravelor.Transport
                 // no regime define in cross table
                 if (dravelorData == null)
                 {
-                    return BuildError(defaultvalue, $"Mapping Not defined for IdDravelor {entryMapping.Id_Dravelor} ServiceOrMealTypes");
+                    return BuildError(defaultValue, $"Mapping Not defined for IdDravelor {entryMapping.Id_Dravelor} ServiceOrMealTypes");
                 }
 
                 return dravelorData;
             }
             catch (Exception) { }
             // Reached when a list is null, which the Find calls throw on.
-            return BuildError(defaultvalue, "Mapping not found");
+            return BuildError(defaultValue, "Mapping not found");
         }
 
         // return error mapping object
