@@ -366,7 +366,7 @@ namespace Dravelor
                     // this method throw rather than return false.
                     JObject jObject = JObject.Parse(response.Content);
 
-                    string query = $"$..success";
+                    string query = "$..success";
                     // bool.ToString() yields "True" and JToken.ToString() of a JSON true yields
                     // "True", so the two match. First() throws when the body has no "success"
                     // token at all.
@@ -376,9 +376,9 @@ namespace Dravelor
                     }
                     else
                     {
-                        query = $"$..message";
+                        query = "$..message";
                         Trace.TraceWarning(jObject.SelectTokens(query).First()?.ToString());
-                        query = $"$..errors";
+                        query = "$..errors";
                         jObject.SelectTokens(query).ToList().ForEach(w => Trace.TraceWarning(w.ToString()));
                     }
                 }
@@ -411,7 +411,7 @@ namespace Dravelor
                                     Label = (string)t["label"],
                                     IsActive = (bool)t["isActive"],
                                 };
-                            }).ToList().OfType<IType>().ToList().OrderBy(e => e.extId).ToList();
+                            }).OfType<IType>().OrderBy(e => e.extId).ToList();
                         }
                     }
                 }
@@ -461,7 +461,7 @@ namespace Dravelor
                                     Label = (string)t["label"],
                                     IsActive = (bool)t["isActive"],
                                 };
-                            }).ToList().OfType<IType>().ToList().OrderBy(e => e.extId).ToList();
+                            }).OfType<IType>().OrderBy(e => e.extId).ToList();
                         }
                     }
                 }
@@ -650,8 +650,8 @@ namespace Dravelor
                     mainTransport.services = new List<ServiceTransport>();
                 }
 
-                var mappedServiceType = MappingHelper.GetMappingValue(serviceTypesDravelor.ToList().OfType<IType>().ToList(), serviceRegimeMapping.ToList().OfType<IMapping>().ToList(), extract.Regime_Id);
-                var mappedMealType = MappingHelper.GetMappingValue(mealTypesDravelor.ToList().OfType<IType>().ToList(), mealPrestationMapping.ToList().OfType<IMapping>().ToList(), extract.Prestation_Id);
+                var mappedServiceType = MappingHelper.GetMappingValue(serviceTypesDravelor, serviceRegimeMapping.OfType<IMapping>().ToList(), extract.Regime_Id);
+                var mappedMealType = MappingHelper.GetMappingValue(mealTypesDravelor, mealPrestationMapping.OfType<IMapping>().ToList(), extract.Prestation_Id);
                 var mainTransportService = mainTransport.services.ToList().Find(x => x.serviceType.id == mappedServiceType.id && x.mealType.id == mappedMealType.id);
                 // A mapping id of 0 means unmapped. Such rows never merge and each one adds its
                 // own service line, so two unmapped rows on a day give two lines.
@@ -718,15 +718,13 @@ namespace Dravelor
             // The ServiceTransport copy constructor receives mindate, so each new service is
             // created starting on the earliest date. GroupBy then keeps the first of each extId.
             var services = serviceToSend.Where(s => !servicesDravelor.Any(se => se.serviceType.id == s.serviceType.id && se.mealType.id == s.mealType.id)).Select(s => new ServiceTransport(s, mindate)).GroupBy(x => x.extId).Select(y => y.First()).ToList();
-            mtServicesCreateUpdate = new List<MainTransport>();
-            MainTransport mt1 = new MainTransport() { date = mindate, site = new SiteTransport(PelmenoParameter.NumeroEtablissement) };
-            mtServicesCreateUpdate.Clear();
-            mtServicesCreateUpdate.Add(mt1);
-            foreach (var v in services)
+            MainTransport mainTransport = new MainTransport() { date = mindate, site = new SiteTransport(PelmenoParameter.NumeroEtablissement) };
+            mtServicesCreateUpdate.Add(mainTransport);
+            foreach (var service in services)
             {
                 // This relies on MainTransport initialising its services list, because this path
                 // never assigns it.
-                mt1.services.Add(v);
+                mainTransport.services.Add(service);
             }
         }
         /// <summary>

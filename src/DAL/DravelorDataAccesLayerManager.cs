@@ -33,7 +33,7 @@ namespace Dravelor.DAL
         var strexec = string.Format("UPDATE app_dravelor_param set api_token='{2}', is_active = {1} where environment = '{0}'; ", EscapeSql(p.Environment), Convert.ToInt32(p.Is_Active), EscapeSql(p.Api_Token));
         // Exec is taken to return the affected row count; only when the environment's row was
         // updated is the second statement run.
-        if( DataAccesLayerManager.Connection.Exec(strexec) != 0)
+        if (Connection.Exec(strexec) != 0)
         {
           // Runs on a new DataConnectionMIVENIX rather than the shared Connection, and deactivates
           // every environment other than the one given.
@@ -75,7 +75,7 @@ namespace Dravelor.DAL
       {
         return Connection.Select("SELECT R.ID as RegimeId, R.DESIGNATION as RegimeName FROM REGIME  R;")
                          .Rows
-                         .Cast<System.Data.DataRow>()
+                         .Cast<DataRow>()
                          .Select(dr => new RegimePelmenoTransport
                          {
                            RegimeId = dr.Field<int>("RegimeId"),
@@ -95,7 +95,7 @@ namespace Dravelor.DAL
       {
         return Connection.Select("SELECT P.ID as PrestationId, P.designation as PrestationName from PRESTATION P;")
                          .Rows
-                         .Cast<System.Data.DataRow>()
+                         .Cast<DataRow>()
                          .Select(dr => new PrestationPelmenoTransport
                          {
                            PrestationId = dr.Field<int>("PrestationId"),
@@ -115,7 +115,7 @@ namespace Dravelor.DAL
       {
        return Connection.Select("SELECT RegimeId_Pelmeno, ServiceType_Id FROM APP_DRAVELOR_Service_MAPPING;")
                                   .Rows
-                                  .Cast<System.Data.DataRow>()
+                                  .Cast<DataRow>()
                                   .Select(dr => new ServiceRegimeMapping
                                   {
                                     IdPelmeno = dr.Field<int>("RegimeId_Pelmeno"),
@@ -135,7 +135,7 @@ namespace Dravelor.DAL
       {
         return Connection.Select("SELECT PrestationId_Pelmeno, MealType_Id FROM APP_DRAVELOR_Meal_MAPPING;")
                          .Rows
-                         .Cast<System.Data.DataRow>()
+                         .Cast<DataRow>()
                          .Select(dr => new MealPrestationMapping
                          {
                            IdPelmeno = dr.Field<int>("PrestationId_Pelmeno"),
@@ -160,7 +160,7 @@ namespace Dravelor.DAL
         // appears more than once.
         return Connection.Select($"SELECT RegimeId_Pelmeno, ServiceType_Id FROM APP_DRAVELOR_Service_MAPPING WHERE RegimeId_Pelmeno = {IdPelmeno} AND ServiceType_Id = {IdDravelor};")
                                   .Rows
-                                  .Cast<System.Data.DataRow>()
+                                  .Cast<DataRow>()
                                   .Select(dr => new ServiceRegimeMapping
                                   {
                                     IdPelmeno = dr.Field<int>("RegimeId_Pelmeno"),
@@ -180,7 +180,7 @@ namespace Dravelor.DAL
       {
         return Connection.Select($"SELECT PrestationId_Pelmeno, MealType_Id FROM APP_DRAVELOR_Meal_MAPPING WHERE PrestationId_Pelmeno = {IdPelmeno} AND MealType_Id = {IdDravelor};")
                          .Rows
-                         .Cast<System.Data.DataRow>()
+                         .Cast<DataRow>()
                          .Select(dr => new MealPrestationMapping
                          {
                            IdPelmeno = dr.Field<int>("PrestationId_Pelmeno"),
@@ -261,7 +261,7 @@ namespace Dravelor.DAL
         // calendar or decimal comma can't change the SQL.
         string str = $"SELECT p.FOR_THIS_DAY, p.SITE, p.STATUT_ID, p.PRESTATION_ID, p.regime_id, p.AMOUNT, p.NB_PASSAGE, p.NB_RESERVATION FROM APP_DRAVELOR_EXTRACT(cast('{pDateFor.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture)}' as date), {pRange.ToString(CultureInfo.InvariantCulture)}) p; ";
        return Connection.Select(str).Rows
-                                  .Cast<System.Data.DataRow>()
+                                  .Cast<DataRow>()
                                   .Select(dr => new DataExtraction
                                   {
                                     Date = dr.Field<DateTime>("FOR_THIS_DAY"),
@@ -306,12 +306,12 @@ namespace Dravelor.DAL
       PathServices = string.Empty;
       try
       {
-        using (System.Data.DataTable DtResult = Connection.Select("SELECT ROOT_ENDPOINT, API_TOKEN, PATH_SITE, PATH_SERVICE_TYPES, PATH_MEAL_TYPES, PATH_SERVICE_LOGS, HEADER_USER_AGENT, PATH_SERVICES FROM APP_DRAVELOR_PARAM;"))
+        using (DataTable DtResult = Connection.Select("SELECT ROOT_ENDPOINT, API_TOKEN, PATH_SITE, PATH_SERVICE_TYPES, PATH_MEAL_TYPES, PATH_SERVICE_LOGS, HEADER_USER_AGENT, PATH_SERVICES FROM APP_DRAVELOR_PARAM;"))
         {
           if (DtResult.Rows.Count > 0)
           {
             // Only the first row is used; SaveConfig keeps the table at one row.
-            System.Data.DataRow dataRow = DtResult.Rows[0];
+            DataRow dataRow = DtResult.Rows[0];
             // Field<string> returns null for a NULL column, overriding the empty default.
             RootEndpoint = dataRow.Field<string>("ROOT_ENDPOINT");
             TokenDravelor = dataRow.Field<string>("API_TOKEN");
@@ -346,7 +346,7 @@ namespace Dravelor.DAL
       try
       {
         // Cleanup
-        Connection.Exec($"DELETE FROM APP_DRAVELOR_PARAM;");
+        Connection.Exec("DELETE FROM APP_DRAVELOR_PARAM;");
 
         // Insert
         string str = "INSERT INTO APP_DRAVELOR_PARAM (ROOT_ENDPOINT, API_TOKEN, PATH_SITE, PATH_SERVICE_TYPES, PATH_MEAL_TYPES, PATH_SERVICE_LOGS, HEADER_USER_AGENT, PATH_SERVICES) VALUES('" + EscapeSql(RootEndpoint) + "', '" + EscapeSql(TokenDravelor) + "', '" + EscapeSql(PathSites) + "', '" + EscapeSql(PathServiceTypes) + "', '" + EscapeSql(PathMealTypes) + "', '" + EscapeSql(PathServiceLogs) + "', '" + EscapeSql(HeaderUserAgent) + "', '" + EscapeSql(PathServices) + "');";

@@ -13,7 +13,7 @@ namespace Dravelor.TRANSPORT
         public CustomDateTimeConverter()
         {
             // 日付項目の初期化
-            base.DateTimeFormat = "yyyyMMdd";
+            DateTimeFormat = "yyyyMMdd";
         }
     }
 }

@@ -109,7 +109,7 @@ namespace Dravelor.Transport
             // Shares the same type instances as the source, so a change to one shows up in both.
             serviceType = pST.serviceType;
             mealType = pST.mealType;
-            category = category = new CategoryTransport(1);
+            category = new CategoryTransport(1);
 
         }
         [JsonIgnore]
