@@ -543,7 +543,7 @@ namespace Dravelor
                 }
                 catch (Exception ex)
                 {
-                    Trace.TraceError($"Error UnExpected in {nameof(DravelorControler)}.ServicesDravelor : {ex}");
+                    Trace.TraceError($"Error UnExpected in {nameof(DravelorControler)}.{nameof(ServicesFromDravelor)} : {ex}");
                 }
                 finally
                 {

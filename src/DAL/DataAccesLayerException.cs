@@ -11,7 +11,7 @@ namespace Dravelor.DAL
 
         }
           /// <summary>
-          /// Constructor surcharge for message error with trace
+          /// Constructor overload for an error message, which is traced
           /// </summary>
           /// <param name="message"></param>
         public DataAccesLayerException(string message)
@@ -22,7 +22,7 @@ namespace Dravelor.DAL
         }
 
         /// <summary>
-        /// Constructor surcharge for message error and innerexception with trace
+        /// Constructor overload for an error message and inner exception, which are traced
         /// </summary>
         /// <param name="message"></param>
         /// <param name="innerException"></param>

@@ -5,7 +5,8 @@ namespace Dravelor.HELPERS
 {
     public static class AllowedSerialisationPropertyHelper
     {
-        // X cause by dto to strict serialization
+        // Names a property of the object's type for ContractResolverAllowSerializationProperty,
+        // which serializes it even though the type marks it JsonIgnore.
         public static  Tuple<Type, PropertyInfo> GetTupleObjectProperty(object obj, string propertyName)
         {
             // A missing property name gives a null PropertyInfo, and the resolver then throws when

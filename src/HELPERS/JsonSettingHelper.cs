@@ -8,18 +8,17 @@ namespace Dravelor.HELPERS
     public static class JsonSettingHelper
     {
         /// <summary>
-        /// GetSettingsForJsonSerializeWithId is an alias for serialize id of reservation
+        /// Settings that write service and meal types by their id.
         /// </summary>
         /// <returns></returns>
         public static JsonSerializerSettings GetSettingsForJsonSerializeWithId()
         {
             JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings();
 
-            //contractResolverAllowSerializationProperty is in charge of menthion property
-            // to be serialized
+            // contractResolverAllowSerializationProperty names the properties to be serialized
             ContractResolverAllowSerializationProperty contractResolverAllowSerializationProperty = new ContractResolverAllowSerializationProperty();
 
-            // We force specifics properties linked to Type could not be serialized by deserializing
+            // Brings back the chosen property of each type, which JsonIgnore otherwise leaves out
             contractResolverAllowSerializationProperty.AllowedSerializationProperties.Add(
                 AllowedSerialisationPropertyHelper.GetTupleObjectProperty(new ServiceTypeTransport(), "id")
                 );
@@ -36,18 +35,17 @@ namespace Dravelor.HELPERS
 
 
         /// <summary>
-        /// GetSettingsForJsonSerializeWithExtId is an alias for serialize extId of reservation
+        /// Settings that write service and meal types by their extId.
         /// </summary>
         /// <returns></returns>
         public static JsonSerializerSettings GetSettingsForJsonSerializeWithExtId()
         {
             JsonSerializerSettings jsonSerializerSettings = new JsonSerializerSettings();
 
-            //contractResolverAllowSerializationProperty is in charge of menthion property
-            // to be serialized
+            // contractResolverAllowSerializationProperty names the properties to be serialized
             ContractResolverAllowSerializationProperty contractResolverAllowSerializationProperty = new ContractResolverAllowSerializationProperty();
 
-            // We force specifics properties linked to Type could not be serialized by deserializing
+            // Brings back the chosen property of each type, which JsonIgnore otherwise leaves out
             contractResolverAllowSerializationProperty.AllowedSerializationProperties.Add(
                 AllowedSerialisationPropertyHelper.GetTupleObjectProperty(new ServiceTypeTransport(), "extId")
                 );

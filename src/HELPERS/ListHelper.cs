@@ -5,7 +5,7 @@ using System.Linq;
 namespace Dravelor.HELPERS 
 {
     // https://stackoverflow.com/questions/222598/how-do-i-clone-a-generic-list-in-c
-    // fix IList<T> no implement ICloneable but list<T> implement ICloneable
+    // IList<T> has no Clone of its own, so this extension clones the items one by one.
     public static class ListHelper
     {
         /// <summary>

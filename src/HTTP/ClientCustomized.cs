@@ -21,8 +21,7 @@ namespace Dravelor.HTTP
             Timeout = new TimeSpan(0, 0, _TimeOutSec);
         }
 
-        // invoke http  
-        // sync
+        // Synchronous HTTP call.
         public ResponseResult Invoke(string method, string uri, string body, string contentType)
         {
             string content;
@@ -33,7 +32,7 @@ namespace Dravelor.HTTP
                     BaseAddress = new Uri(uri);
                 HttpResponseMessage responseMessage;
 
-                // Easy HttpMethod return:ToString.ToUpper but in fact is a class with name an enum name
+                // HttpMethod.ToString() gives the method name, upper-cased here to match the cases below.
                 switch (new HttpMethod(method).ToString().ToUpper())
                 {
                     case "GET":

@@ -12,7 +12,7 @@ namespace Dravelor.TRANSPORT
         /// </summary>
         public CustomDateTimeConverter()
         {
-            // 日付項目の初期化
+            // Dates are read and written as yyyyMMdd.
             DateTimeFormat = "yyyyMMdd";
         }
     }

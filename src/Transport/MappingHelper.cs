@@ -20,17 +20,16 @@ namespace Dravelor.Transport
                 // If several mappings share the same IdPelmeno, only the first one is used.
                 IMapping entryMapping = mappingSourceList.Find(x => x.IdPelmeno == IdPelmeno);
 
-                // no regime define in cross table
+                // no mapping defined for this Pelmeno id
                 if (entryMapping == null)
                 {
                     return BuildError(defaultValue, $"Mapping Not defined for IdPelmeno {IdPelmeno} RegimeOrPrestation");
                 }
 
-                // no casting between service type and meal type
-                // Search inside which in appropriate collection
+                // Looks the mapped id up in the list given, service types or meal types.
                 IType dravelorData = dravelorSourceList.Find(y => y.id == entryMapping.Id_Dravelor);
 
-                // no regime define in cross table
+                // the mapped id is not among the service's types
                 if (dravelorData == null)
                 {
                     return BuildError(defaultValue, $"Mapping Not defined for IdDravelor {entryMapping.Id_Dravelor} ServiceOrMealTypes");
