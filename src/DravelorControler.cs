@@ -47,8 +47,8 @@ namespace Dravelor
         }
 
         #region Members
-        Transport.PelmenoParam _PelmenoParam = null;
-        Transport.PelmenoParam PelmenoParameter
+        PelmenoParam _PelmenoParam = null;
+        PelmenoParam PelmenoParameter
         {
             get
             {
